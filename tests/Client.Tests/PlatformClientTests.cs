@@ -8,6 +8,7 @@ using Serilog.Events;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -91,15 +92,26 @@ namespace Client.Tests
             Assert.IsType<HttpRequestException>(response.ErrorException);
         }
 
-        [Fact]
-        public void PlatformResponse_ReadsDeviceJson()
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("th-TH")]
+        public void PlatformResponse_ReadsDeviceJson(string cultureName)
         {
-            var info = JsonConvert.DeserializeObject<PlatformResponse>(
-                "{\"state\":\"Deactivated\",\"last activation\":\"never\",\"last order_number_update\":\"03/09/24 - 14:05:06\"}");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(cultureName);
+            try
+            {
+                var info = JsonConvert.DeserializeObject<PlatformResponse>(
+                    "{\"state\":\"Deactivated\",\"last activation\":\"never\",\"last order_number_update\":\"03/09/24 - 14:05:06\"}");
 
-            Assert.Equal(PlatformState.Deactivated, info.State);
-            Assert.Equal(DateTime.MinValue, info.LastActivation);
-            Assert.Equal(new DateTime(2024, 3, 9, 14, 5, 6), info.LastOrderNumberUpdate);
+                Assert.Equal(PlatformState.Deactivated, info.State);
+                Assert.Equal(DateTime.MinValue, info.LastActivation);
+                Assert.Equal(new DateTime(2024, 3, 9, 14, 5, 6), info.LastOrderNumberUpdate);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 

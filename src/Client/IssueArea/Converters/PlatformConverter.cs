@@ -9,7 +9,7 @@ namespace Client.IssueArea.Converters
     {
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            if (reader.Value != null && DateTime.TryParseExact(reader.Value.ToString(), "MM/dd/yy - HH:mm:ss", null, DateTimeStyles.None, out DateTime date))
+            if (reader.Value != null && DateTime.TryParseExact(reader.Value.ToString(), "MM/dd/yy - HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date))
             {
                 return date;
             }
