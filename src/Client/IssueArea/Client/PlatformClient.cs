@@ -78,7 +78,7 @@ namespace Client.IssueArea.Client
             var clientOption = new RestClientOptions
             {
                 BaseUrl = new UriBuilder("http", ipAddress.ToString(), 80).Uri,
-                MaxTimeout = (int)TimeSpan.FromMilliseconds(1500).TotalMilliseconds
+                MaxTimeout = 1500
             };
             using (var client = new RestClient(clientOption))
             {
@@ -111,7 +111,7 @@ namespace Client.IssueArea.Client
             var clientOption = new RestClientOptions
             {
                 BaseUrl = new UriBuilder("http", ipAddress.ToString(), 80).Uri,
-                MaxTimeout = (int)TimeSpan.FromMilliseconds(2500).TotalMilliseconds
+                MaxTimeout = 2500
             };
             using (var client = new RestClient(clientOption))
             {
